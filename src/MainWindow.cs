@@ -45,6 +45,8 @@ namespace YASG
 
 		public void InitMainWindow(PresentParameters PresentParams, int DeviceNumber)
 		{
+			// The window keeps the size it was given; AutoScale would scale it by the font on Show.
+			this.AutoScale = false;
 			SetHandlers();
 
 			_PresentParameters = PresentParams;
@@ -75,7 +77,6 @@ namespace YASG
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.BackColor = System.Drawing.Color.Black;
 			this.ClientSize = new System.Drawing.Size(722, 384);
-			this.Enabled = false;
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.MaximizeBox = false;
@@ -338,8 +339,10 @@ namespace YASG
 		private void MainWindow_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
 
+			// Closing the window ends the game loop and so the program; Application.Exit here,
+			// inside the loop's DoEvents, lets Mono's message loop swallow the quit.
 			if(e.KeyChar == 27)
-				Application.Exit();
+				Close();
 
 			// Only lowercase keys match; 'R' and 'P' are ignored.
 			if(e.KeyChar == 'r')

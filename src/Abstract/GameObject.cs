@@ -15,6 +15,11 @@ namespace YASG.Abstract
 	/// </summary>
 	public abstract partial class GameObject
 	{
+		protected GameObject()
+		{
+			Angles = new float[3];
+		}
+
 		#region _Location [Vector]
 		//Definition of the _Location Vector
 		private Vector3 _Location; //The Vector that is holding the location
@@ -176,6 +181,15 @@ namespace YASG.Abstract
 				_Angles[2] = value;
 				RoundTurn(2);
 			}
+		}
+
+		/// <summary>
+		/// Keeps the angle at the given index within one turn (-2π..2π), with its sign
+		/// </summary>
+		/// <param name="Index"></param>
+		private void RoundTurn(int Index)
+		{
+			_Angles[Index] = _Angles[Index] % (2.0f * (float)Math.PI);
 		}
 		#endregion
 

@@ -44,6 +44,48 @@ namespace YASG.Abstract
 		}
 
 
+		#region Constructor
+		/// <summary>
+		/// Loads the model from the .x file with its materials and textures, reformats it to Vertex.Format,
+		/// applies the scaling ((0,0,0) keeps its size) and makes its bounding box
+		/// </summary>
+		/// <param name="File"></param>
+		/// <param name="Device3D"></param>
+		/// <param name="Scaling"></param>
+		public ObjectMesh(string File, ref Device Device3D, Vector3 Scaling)
+		{
+			ExtendedMaterial[] ExtendedMaterials;
+			Mesh LoadedMesh = Mesh.FromFile(File, MeshFlags.SystemMemory, Device3D, out ExtendedMaterials);
+			_Mesh = LoadedMesh.Clone(MeshFlags.Managed, Vertex.Format, Device3D);
+			LoadedMesh.Dispose();
+
+			//One material and one texture per subset, the texture names being relative to the model's folder
+			string Folder = File.Substring(0, File.LastIndexOfAny(new char[] {'\\', '/'}) + 1);
+			_Materials = new Material[ExtendedMaterials.Length];
+			_Textures = new Texture[ExtendedMaterials.Length];
+			for (int i = 0; i < ExtendedMaterials.Length; i++)
+			{
+				_Materials[i] = ExtendedMaterials[i].Material3D;
+				if (ExtendedMaterials[i].TextureFilename != null && ExtendedMaterials[i].TextureFilename != "")
+					_Textures[i] = TextureLoader.FromFile(Device3D, Folder + ExtendedMaterials[i].TextureFilename);
+			}
+
+			//Scaling the vertices, then taking the bounding box from them
+			Vertex[] Vertices = (Vertex[])_Mesh.LockVertexBuffer(typeof(Vertex), LockFlags.None, _Mesh.NumberVertices);
+			if (Scaling.Length() != 0)
+			{
+				for (int i = 0; i < Vertices.Length; i++)
+					Vertices[i].Position = new Vector3(Vertices[i].Position.X * Scaling.X, Vertices[i].Position.Y * Scaling.Y, Vertices[i].Position.Z * Scaling.Z);
+			}
+			Vector3 Min, Max;
+			Geometry.ComputeBoundingBox(Vertices, Marshal.SizeOf(typeof(Vertex)), out Min, out Max);
+			_Mesh.UnlockVertexBuffer();
+			_BoundingBox = new YASG.Objects.BoundingBox(Max, Min);
+		} //end Constructor
+
+		#endregion
+
+
 		#region Render
 		/// <summary>
 		/// Method for rendering the model using the given transform matrix

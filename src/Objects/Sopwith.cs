@@ -30,6 +30,27 @@ namespace YASG.Objects
 			Reset();
 		}
 
+		public void Reset()
+		{
+			// Puts the plane back at rest on the ground at the start; the loaded model and its
+			// box stay. The model's box is 2 units high around its origin, so it stands at Y = 1.
+			CanFly = true;
+			HP = 100;
+			_Speed = 0;
+			ResetAngles();
+			Location = new Vector3(0, 1, 0);
+			Airborne = false;
+			CurrentScore = 0;
+			FramesCount = 0;
+			// Two guns, one on each side; Shoot flips X before each bullet.
+			GunSideMovement = new Vector3(1, 0, 0);
+			SetGunRayLength(50);
+			_GunDamage = 10;
+			CanShoot = false;
+			NextTimeShootGun = DateTime.Now;
+			NextTimeBomb = DateTime.Now;
+		}
+
 		public void LoadModels(ref Device Device3D)
 		{
 			// Also copies the mesh's bounding box to the object, so models must be loaded before
