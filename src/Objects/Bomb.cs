@@ -25,9 +25,11 @@ namespace YASG.Objects
 		public Bomb(Vector3 _Location, float[] _Angles, float __Speed, BoundingBox __BoundingBox)
 		{
 			Location = _Location;
-			// Starting at HP 0 sends Fly into its falling branch right away. HasDied is not set,
-			// because HP was never above zero.
+			// Starting at HP 0 sends Fly into its falling branch right away. HasDied is set by hand,
+			// because HP was never above zero, so that Fly takes the release speed as V0 and the
+			// bomb's nose tilts down as it falls.
 			HP = 0; //0x0 is ON well, X means nothing
+			HasDied = true;
 
 			// The array is cloned so the bomb's angles do not share the Sopwith's array, which
 			// Angles would otherwise alias.
