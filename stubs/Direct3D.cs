@@ -150,12 +150,14 @@ namespace Microsoft.DirectX.Direct3D
 	public class Device
 	{
 		readonly Control window;
+		readonly Screen screen;
 		bool notReset;
 		internal Bitmap BackBuffer;
 
 		public Device(int adapter, DeviceType deviceType, Control renderWindow, CreateFlags behaviorFlags, PresentParameters presentationParameters)
 		{
 			window = renderWindow;
+			screen = Screen.AllScreens[adapter];
 			Reset(presentationParameters);
 			window.Resize += Window_Resize;
 		}
@@ -192,7 +194,7 @@ namespace Microsoft.DirectX.Direct3D
 				Form form = window.FindForm();
 				form.FormBorderStyle = FormBorderStyle.None;
 				form.MinimumSize = form.MaximumSize = size;
-				form.Bounds = new Rectangle(Screen.FromControl(form).Bounds.Location, size);
+				form.Bounds = new Rectangle(screen.Bounds.Location, size);
 			}
 			BackBuffer = new Bitmap(Math.Max(size.Width, 1), Math.Max(size.Height, 1));
 			RenderState = new RenderStates();
