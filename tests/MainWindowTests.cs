@@ -58,6 +58,7 @@ public class MainWindowTests
 
 	static Sopwith Plane(MainWindow window) { return (Sopwith)GameTests.Private(window, "_Sopwith"); }
 	static Device Device3D(MainWindow window) { return (Device)GameTests.Private(window, "Device3D"); }
+	static TargetObject FirstTarget(MainWindow window) { return ((TargetObject[])GameTests.Private(GameTests.Private(window, "_Battlefield"), "TargetObjects"))[0]; }
 
 	[Fact]
 	public void PPausesAndResumesAndNothingMovesMeanwhile()
@@ -85,14 +86,14 @@ public class MainWindowTests
 			{
 				Plane(w).Location = new Microsoft.DirectX.Vector3(0, -1, 0);
 				Plane(w).AddScore(100);
-				((TargetObject[])GameTests.Private(GameTests.Private(w, "_Battlefield"), "TargetObjects"))[0].HP = 0;
+				FirstTarget(w).HP = 0;
 			},
 			w => { Assert.Equal(-1, Plane(w).HP); Key(w, "r"); },
 			w =>
 			{
 				Assert.Equal(100, Plane(w).HP);
 				Assert.Contains("Очки: 0", Plane(w).ToString());
-				Assert.Equal(50, ((TargetObject[])GameTests.Private(GameTests.Private(w, "_Battlefield"), "TargetObjects"))[0].HP);
+				Assert.Equal(50, FirstTarget(w).HP);
 			});
 	}
 
