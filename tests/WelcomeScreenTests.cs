@@ -20,6 +20,8 @@ public class WelcomeScreenTests
 			Assert.Equal(new[] { "320x240", "400x300", "800x400" }, Items(Get<ComboBox>(screen, "ModesList")));
 			Assert.Equal("800x400", Get<ComboBox>(screen, "ModesList").Text);
 			Assert.False(Get<ComboBox>(screen, "AdaptersList").Enabled);
+			foreach (var list in new[] { Get<ComboBox>(screen, "ModesList"), Get<ComboBox>(screen, "AdaptersList") })
+				Assert.True(list.ItemHeight >= TextRenderer.MeasureText("800x400", list.Font).Height, "drop-down rows too low to show their text");
 		}
 	}
 
