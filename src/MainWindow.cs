@@ -68,6 +68,15 @@ namespace YASG
 				{
 					components.Dispose();
 				}
+				if(StatusFont != null)
+					StatusFont.Dispose();
+				if(DeviceMouse != null)
+				{
+					DeviceMouse.Unacquire();
+					DeviceMouse.Dispose();
+				}
+				if(Device3D != null)
+					Device3D.Dispose();
 			}
 			base.Dispose( disposing );
 		}

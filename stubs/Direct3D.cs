@@ -235,6 +235,12 @@ namespace Microsoft.DirectX.Direct3D
 			using (Graphics g = window.CreateGraphics())
 				g.DrawImageUnscaled(BackBuffer, 0, 0);
 		}
+
+		public void Dispose()
+		{
+			window.Resize -= Window_Resize;
+			BackBuffer.Dispose();
+		}
 	}
 
 	public class Font
@@ -263,5 +269,7 @@ namespace Microsoft.DirectX.Direct3D
 				return (int)g.MeasureString(text, font, rect.Width, layout).Height;
 			}
 		}
+
+		public void Dispose() { }
 	}
 }

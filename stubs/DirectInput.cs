@@ -46,6 +46,8 @@ namespace Microsoft.DirectX.DirectInput
 		}
 
 		public void Acquire() { }
+		public void Unacquire() { }
+		public void Dispose() { }
 
 		/// <summary>X and Y: the cursor's distance from the window's centre; Z: the wheel's turn since the last read.</summary>
 		public MouseState CurrentMouseState

@@ -256,5 +256,11 @@ public class GameTests : IDisposable
 		Assert.True(box.RayIntersects(near, at1, new Vector3(0, 1, 10), new Vector3(0, 0, -1)));
 		Assert.False(box.RayIntersects(near, at1, new Vector3(0, 1, 10), new Vector3(0, 0, 1)));
 		Assert.False(box.RayIntersects(near, at1, new Vector3(1.2f, 1, 10), new Vector3(0, 0, -1)));
+
+		var fromZeroToTwo = new BoundingBox(new Vector3(2, 2, 2), new Vector3(0, 0, 0));
+		Vector3 origin = new Vector3(0, 0, 0);
+		Assert.False(fromZeroToTwo.IsUnderground(Matrix.Translation(origin)));
+		Assert.False(fromZeroToTwo.RayIntersects(origin, Matrix.Translation(origin), new Vector3(-0.3f, 1, 10), new Vector3(0, 0, -1)));
+		Assert.True(fromZeroToTwo.RayIntersects(origin, Matrix.Translation(origin), new Vector3(0.3f, 1, 10), new Vector3(0, 0, -1)));
 	}
 }

@@ -64,9 +64,9 @@ namespace YASG.Abstract
 			Vector3 Direction = new Vector3(0.0f,0.0f,-1.0f); //The beginning direction vector
 			//Transforming Direction vector using Matrix to know the new Direction
 			Direction.TransformNormal(TransformMatrix);
-			// TimeSpan.Milliseconds is only the 0–999 millisecond part of the span. For example, a
-			// 40 ms frame at speed 50 moves 40*50/1000 = 2 units.
-			Direction.Multiply(System.DateTime.Now.Subtract(Config.LastTimeMoved).Milliseconds * _Speed/1000.0f); //Multiply Vector for speed
+			// The whole elapsed time counts. For example, a 40 ms frame at speed 50 moves
+			// 40*50/1000 = 2 units.
+			Direction.Multiply((float)System.DateTime.Now.Subtract(Config.LastTimeMoved).TotalMilliseconds * _Speed/1000.0f); //Multiply Vector for speed
 
 			//Add this new Vector to the current Vector (To make the object fly)
 			Location += Direction;
@@ -96,12 +96,12 @@ namespace YASG.Abstract
 				// Only the vertical part loses g*dt, and the new scalar speed is the length of the
 				// result. For example, speed 10 straight ahead with g 9.8 over 100 ms gives
 				// sqrt(100 + 0.96) ≈ 10.05.
-				_Speed = new Vector3(newSpeed.X, newSpeed.Y - YASG.Config.g*System.DateTime.Now.Subtract(Config.LastTimeMoved).Milliseconds/1000.0f, newSpeed.Z).Length();
+				_Speed = new Vector3(newSpeed.X, newSpeed.Y - YASG.Config.g*(float)System.DateTime.Now.Subtract(Config.LastTimeMoved).TotalMilliseconds/1000.0f, newSpeed.Z).Length();
 
 				//Calculating a simulating angle X
 				//Total angle of X is 90 degree and now the _Speed is not horizontal, so do the following things
 				//We simulate angle X using this equation (Tan)
-				float TempAngleX = (float)System.Math.Atan(Config.g*System.DateTime.Now.Subtract(Config.LastTimeMoved).Milliseconds/(V0*1000));
+				float TempAngleX = (float)System.Math.Atan(Config.g*(float)System.DateTime.Now.Subtract(Config.LastTimeMoved).TotalMilliseconds/(V0*1000));
 				// The nose is not tilted past about -90°, so it never wraps around.
 				if(AngleX > (-System.Math.PI/2+TempAngleX) )//Avoiding -270 degree
 					AngleX -= TempAngleX;

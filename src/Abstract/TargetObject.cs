@@ -92,7 +92,7 @@ namespace YASG.Abstract
 					// A dead target sinks 0.02 units per elapsed millisecond. A 40 ms frame moves
 					// it 0.8 units, until |Y| reaches its own height.
 					Vector3 Gravity = new Vector3(0.0f, -1.0f, 0.0f);
-					Gravity.Multiply(System.DateTime.Now.Subtract(Config.LastTimeMoved).Milliseconds*0.02f);
+					Gravity.Multiply((float)System.DateTime.Now.Subtract(Config.LastTimeMoved).TotalMilliseconds*0.02f);
 					Location += Gravity;
 				}
 				else //This item is far enough under the ground.. see ya!

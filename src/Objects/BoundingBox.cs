@@ -22,17 +22,17 @@ namespace YASG.Objects
 
 			//Create the 8 corner vectors
 			_CornerVectors = new Vector3[8];
-			// Corners 1–3 flip one coordinate of Max, and corners 5–7 flip one coordinate of Min.
-			// For example, Max (1,2,3) gives corner 1 = (-1,2,3).
+			// Corners 1–3 take one coordinate of Max from Min, and corners 5–7 take one coordinate of Min from Max.
+			// For example, Max (1,2,3) and Min (0,0,0) give corner 1 = (0,2,3).
 			_CornerVectors[0] = Max;
-			_CornerVectors[1] = Max-new Vector3(2*Max.X,0,0);
-			_CornerVectors[2] = Max-new Vector3(0,2*Max.Y,0);
-			_CornerVectors[3] = Max-new Vector3(0,0,2*Max.Z);
+			_CornerVectors[1] = Max-new Vector3(_Dimensions.X,0,0);
+			_CornerVectors[2] = Max-new Vector3(0,_Dimensions.Y,0);
+			_CornerVectors[3] = Max-new Vector3(0,0,_Dimensions.Z);
 
 			_CornerVectors[4] = Min;
-			_CornerVectors[5] = Min-new Vector3(2*Min.X,0,0);
-			_CornerVectors[6] = Min-new Vector3(0,2*Min.Y,0);
-			_CornerVectors[7] = Min-new Vector3(0,0,2*Min.Z);
+			_CornerVectors[5] = Min+new Vector3(_Dimensions.X,0,0);
+			_CornerVectors[6] = Min+new Vector3(0,_Dimensions.Y,0);
+			_CornerVectors[7] = Min+new Vector3(0,0,_Dimensions.Z);
 		}
 
 		/// <summary>

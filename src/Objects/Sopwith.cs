@@ -130,10 +130,9 @@ namespace YASG.Objects
 		{
 			if (!Config.GamePaused)
 			{
-				// Uses only the Milliseconds component of the elapsed time, which wraps at 1000
-				// ms.
-				float ChangeSpeed = (DateTime.Now.Subtract(Config.LastTimeMoved).Milliseconds) / 150.0f;
-				float ChangeHeight = (DateTime.Now.Subtract(Config.LastTimeMoved).Milliseconds) / 200.0f;
+				// Both grow with the whole elapsed time in milliseconds.
+				float ChangeSpeed = ((float)DateTime.Now.Subtract(Config.LastTimeMoved).TotalMilliseconds) / 150.0f;
+				float ChangeHeight = ((float)DateTime.Now.Subtract(Config.LastTimeMoved).TotalMilliseconds) / 200.0f;
 				// Accelerates until MinSpeed, then climbs, and counts as airborne only above
 				// height 7.
 				if (Speed < Config.MinSpeed)
