@@ -104,7 +104,7 @@ public class GameTests : IDisposable
 		Frame(100);
 		Vector3 moved = plane.Location - start;
 		forward.Multiply(2.6f);
-		Assert.Equal(0, (moved - forward).Length(), 2);
+		Assert.InRange((moved - forward).Length(), 0, 0.26f); // the frame's own run time counts too: 10 ms at speed 26
 
 		Vector3 toCamera = plane.CameraPosition - plane.Location;
 		Assert.Equal(Math.Sqrt(250), toCamera.Length(), 3);
@@ -200,7 +200,7 @@ public class GameTests : IDisposable
 	{
 		Targets[0].HP = 0;
 		Frame(100);
-		Assert.Equal(-1, Targets[0].Location.Y, 3);
+		Assert.InRange(Targets[0].Location.Y, -1.2f, -1); // 100 ms and the frame's own run time
 		Assert.Equal(0, Targets[0].HP);
 		for (int frame = 0; frame < 10; frame++)
 			Frame(100);
